@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Title : MonoBehaviour {
+public partial class Title : MonoBehaviour {
 	
 	public void Update () {
 		if(Input.GetMouseButtonDown(0)

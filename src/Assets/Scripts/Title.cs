@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 [Serializable()]
-public class Title : MonoBehaviour {
+public partial class Title : MonoBehaviour {
 	public GameObject pr_UserData;
 	public GameObject UserEntity;
 	public UserData User;

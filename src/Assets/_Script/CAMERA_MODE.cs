@@ -1,0 +1,6 @@
+public enum CAMERA_MODE {
+	DEFAULT,
+	ZOOMOUT_FASTER,
+	BACK,
+	STAGEREADY
+}

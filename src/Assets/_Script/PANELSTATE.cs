@@ -1,0 +1,7 @@
+public enum PANELSTATE {
+	EMPTY,
+	READY,
+	DETONATED,
+	EXPLOSION,
+	EXPLODED
+}
