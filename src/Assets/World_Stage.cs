@@ -49,6 +49,6 @@ public class World_Stage : MonoBehaviour {
 			return id;
 		}
 		
-		return 0;
+		return id;
 	}
 }

@@ -125,9 +125,10 @@ namespace UnityEngine {
 			if (!obj) return;
 			if (obj is GameObject g) {
 				foreach (Transform child in g.transform.children.ToArray()) DestroyNow(child.gameObject);
-				foreach (Component c in g.components.ToArray()) DestroyNow(c);
+				foreach (Component c in g.components.ToArray())
+					if (!(c is Transform)) DestroyNow(c);
 				g.transform.SetParent(null);
-				g.destroyed = true;
+				g.destroyed = g.transform.destroyed = true;
 				objects.Remove(g);
 				return;
 			}

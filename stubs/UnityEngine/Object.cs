@@ -95,6 +95,9 @@ namespace UnityEngine {
 		public static GameObject FindWithTag(string tag) {
 			return Engine.objects.Find(g => g.InScene && g.tag == tag);
 		}
+		public static GameObject Find(string name) {
+			return Engine.objects.Find(g => g.InScene && g.name == name);
+		}
 	}
 
 	public class Component : Object {

@@ -56,7 +56,7 @@ namespace UnityEngine {
 		public Rect pixelInset;
 
 		public override string ToString() {
-			return name + "(" + (enabled ? "shown " : "hidden ") + texture + ")";
+			return gameObject.name + "(" + (enabled ? "shown " : "hidden ") + texture + ")";
 		}
 	}
 
