@@ -157,13 +157,14 @@ namespace UnityEngine {
 		// One frame, in Unity's order.
 		public static void Frame() {
 			Time.time += Time.deltaTime;
+			Coroutine[] running = routines.ToArray();
 			List<MonoBehaviour> pending = behaviours.FindAll(b => !b.started);
 			foreach (MonoBehaviour b in pending) b.started = true;
 			foreach (MonoBehaviour b in pending) if (b) Send(b, "Main");
 			foreach (MonoBehaviour b in pending) if (b) Send(b, "Start");
 			if (Time.timeScale > 0) SendAll("FixedUpdate");
 			SendAll("Update");
-			foreach (Coroutine c in routines.ToArray()) {
+			foreach (Coroutine c in running) {
 				if (!c.owner) c.done = true;
 				else if (Time.time >= c.resumeAt - 0.0001f) c.Step();
 			}
