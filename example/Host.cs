@@ -56,10 +56,12 @@ public static class Host {
 		return float.Parse(word, CultureInfo.InvariantCulture);
 	}
 
+	// Down for a frame, then up for a frame.
 	static void Tap(string button) {
 		Input.Set(button, true);
 		Frames(1);
 		Input.Set(button, false);
+		Frames(1);
 	}
 
 	public static void Frames(int count) {
@@ -69,16 +71,19 @@ public static class Host {
 		}
 	}
 
-	// That field of the live component, public or not.
+	// That field or property of the live component (public or not), or a static one of that type.
 	public static object Field(string path) {
 		string[] parts = path.Split('.');
 		Component c = Engine.Find(parts[0]);
-		if (c == null) return "no " + parts[0];
-		for (Type t = c.GetType(); t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField(parts[1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly);
-			if (f != null) return f.GetValue(c);
+		Type type = c != null ? c.GetType() : Type.GetType("UnityEngine." + parts[0] + ", UnityEngine") ?? Type.GetType(parts[0] + ", Qube");
+		BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;
+		for (Type t = type; t != null; t = t.BaseType) {
+			FieldInfo f = t.GetField(parts[1], flags);
+			if (f != null && (c != null || f.IsStatic)) return f.GetValue(c);
+			PropertyInfo p = t.GetProperty(parts[1], flags);
+			if (p != null && (c != null || p.GetMethod.IsStatic)) return p.GetValue(c);
 		}
-		return "no field " + parts[1];
+		return "no " + path;
 	}
 
 	static string Show(string path) {

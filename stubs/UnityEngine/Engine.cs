@@ -176,7 +176,7 @@ namespace UnityEngine {
 				DestroyNow(d.Key);
 			}
 			Input.EndFrame();
-			if (levelToLoad == null) return;
+			if (levelToLoad == null || QuitRequested) return;
 			object level = levelToLoad;
 			levelToLoad = null;
 			foreach (GameObject g in objects.ToArray())

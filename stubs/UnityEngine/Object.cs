@@ -182,6 +182,9 @@ namespace UnityEngine {
 			return new List<Transform>(children).GetEnumerator();
 		}
 
+		public override string ToString() {
+			return gameObject.name + " at " + position + " turned " + eulerAngles;
+		}
 		public void Rotate(Vector3 eulers) {
 			rotation = rotation * Quaternion.Euler(eulers);
 		}
