@@ -38,6 +38,7 @@ public static class Levels {
 		user.AddComponent<UserData>();
 		title.pr_UserData = user;
 		Blanks(title);
+		title.g_Screen.enabled = false;
 	}
 
 	static void QubeStage() {
@@ -80,6 +81,9 @@ public static class Levels {
 		ending.gameObject.AddComponent<CharacterController>();
 		ending.gameObject.AddComponent<Animation>();
 		Blanks(ending);
+		foreach (GUITexture g in ending.endGUI) g.enabled = false;
+		ending.youriq.enabled = false;
+		foreach (GUITexture g in ending.iqnum) g.enabled = false;
 	}
 
 	static void BadEnd() {

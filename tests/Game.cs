@@ -21,6 +21,7 @@ public abstract class Game : IDisposable {
 	}
 
 	protected void Start() {
+		Output = new StringWriter();
 		Host.Start(Output);
 	}
 

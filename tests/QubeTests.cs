@@ -179,6 +179,29 @@ public class QubeTests : Game {
 		Assert.True(Loaded("0"));
 	}
 
+	// Stage 1's classic quizzes all fall to one play: the advantage qube, then its explosion.
+	void ClassicPlate(bool first) {
+		Ready();
+		if (!first) Play("axis Vertical 1", "wait 0.28", "axis Vertical 0");
+		Capture(2, 10);
+		StoppedAt(1, 11);
+		Play("tap Explode", "wait 1.2");
+		FinishPlate();
+	}
+
+	[Fact]
+	public void ClearingAStageLoadsTheNextWithFiveMoreIQ() {
+		ToMenu();
+		Menu("Horizontal", 1);
+		Play("tap Detonate");
+		for (int plate = 0; plate < 9; plate++) ClassicPlate(plate == 0);
+		Assert.Equal(99, Find<UserData>().IQ);
+		Assert.Equal(57, Find<UserData>().Coin);
+		Until(() => Loaded("2"), 30);
+		Assert.Equal(104, Find<UserData>().IQ);
+		Assert.Equal(2, Find<UserData>().CurrentStage);
+	}
+
 	[Fact]
 	public void TheClassicModeTakesItsQuizzesAndTheoryFromTheStageFile() {
 		ToMenu();
