@@ -56,7 +56,8 @@ namespace UnityEngine {
 		public Rect pixelInset;
 
 		public override string ToString() {
-			return gameObject.name + "(" + (enabled ? "shown " : "hidden ") + texture + ")";
+			string at = pixelInset.x != 0 || pixelInset.y != 0 ? " at " + pixelInset.x + "," + pixelInset.y : "";
+			return gameObject.name + "(" + (enabled ? "shown " : "hidden ") + texture + at + ")";
 		}
 	}
 
