@@ -232,5 +232,29 @@ public class QubeTests : Game {
 		Assert.Equal(1, World.CurrentStage);
 		Assert.Equal(1, World.CurrentTheory);
 		Assert.All(PlateTypes(), t => Assert.Equal(2, t));
+		FinishPlate();
+		Assert.Equal(119, Find<UserData>().IQ);
+	}
+
+	[Fact]
+	public void ALostClassicPlateCostsOneIQ() {
+		ToMenu();
+		Menu("Horizontal", 1);
+		Play("tap Detonate");
+		Ready();
+		FinishPlate();
+		Assert.Equal(89, Find<UserData>().IQ);
+		Assert.Equal(30, Find<UserData>().Coin);
+	}
+
+	[Fact]
+	public void ADetonationWithNoQubeOnItTakesNothingAndClearsAfterASecond() {
+		UserStage(Quiz);
+		Play("tap Detonate", "tap Detonate");
+		Assert.Equal(PANELSTATE.DETONATED, World.Panels.States[10, 2]);
+		Play("wait 1");
+		Assert.Equal(PANELSTATE.EMPTY, World.Panels.States[10, 2]);
+		Assert.Equal(0, World.CurrentWalk);
+		Assert.True(QubeAt(2, 8));
 	}
 }

@@ -17,7 +17,7 @@ public class TouchStageTests : Game {
 		Assert.False(Loaded("Stage"));
 		TouchStage();
 		for (int stage = 1; stage <= 10; stage++) {
-			Play("touch Goal" + stage);
+			Play("touch Goal" + stage, "touch Goal" + stage);
 			Assert.InRange(Find<Information>().number, 8, 13);
 			Play("wait 1.9");
 			Assert.Equal(stage, World.stg_id);
