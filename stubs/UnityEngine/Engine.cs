@@ -19,7 +19,6 @@ namespace UnityEngine {
 		public static Action<object> LevelBuilder;
 		public static TextWriter Log = Console.Out;
 		public static bool QuitRequested;
-		public static int Errors;
 
 		public static void Reset() {
 			objects.Clear();
@@ -28,7 +27,6 @@ namespace UnityEngine {
 			destroys.Clear();
 			levelToLoad = null;
 			QuitRequested = false;
-			Errors = 0;
 			Time.timeScale = 1;
 			Time.time = 0;
 			Random.Seed();
@@ -67,16 +65,13 @@ namespace UnityEngine {
 		internal static Object Clone(Object original, Vector3 position, Quaternion rotation) {
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-			List<MonoBehaviour> outer = collecting;
-			collecting = new List<MonoBehaviour>();
-			GameObject copy = CloneTree(source, null, map);
-			foreach (Object o in map.Values)
-				if (o is Component && !(o is Transform)) Remap(o, map);
-			copy.transform.position = position;
-			copy.transform.rotation = rotation;
-			List<MonoBehaviour> made = collecting;
-			collecting = outer;
-			foreach (MonoBehaviour b in made) Awake(b);
+			Build(() => {
+				GameObject copy = CloneTree(source, null, map);
+				foreach (Object o in map.Values)
+					if (o is Component && !(o is Transform)) Remap(o, map);
+				copy.transform.position = position;
+				copy.transform.rotation = rotation;
+			});
 			return map[original];
 		}
 
@@ -218,7 +213,6 @@ namespace UnityEngine {
 		}
 
 		internal static void Report(Exception e) {
-			Errors++;
 			Log.WriteLine("error: " + e);
 		}
 
