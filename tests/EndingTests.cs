@@ -41,6 +41,8 @@ public class EndingTests : Game {
 		float x = ending.transform.position.x;
 		Play("axis Horizontal 1", "wait 0.5", "axis Horizontal 0");
 		Assert.Equal(x + 9, ending.transform.position.x, 1);
+		Play("tap Detonate");
+		Assert.EndsWith("level 0" + System.Environment.NewLine, Output.ToString());
 	}
 
 	[Fact]

@@ -203,6 +203,17 @@ public class QubeTests : Game {
 	}
 
 	[Fact]
+	public void AboveAnIQOf120APerfectClassicPlateGainsLess() {
+		ToMenu();
+		Menu("Horizontal", 1);
+		Play("tap Detonate");
+		Ready();
+		Find<UserData>().IQ = 150;
+		ClassicPlate(true);
+		Assert.Equal(150.55f, Find<UserData>().IQ, 3);
+	}
+
+	[Fact]
 	public void TheClassicModeTakesItsQuizzesAndTheoryFromTheStageFile() {
 		ToMenu();
 		Menu("Horizontal", 1);

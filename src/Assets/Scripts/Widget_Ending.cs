@@ -183,7 +183,7 @@ public class Widget_Ending : MonoBehaviour {
 			else if(deltaIQ > 0)
 				FakeIQ ++;
 			else if(deltaIQ <= 0)
-				break;
+				FakeIQ = LastIQ;
 			SetIQNum (FakeIQ);
 			if( Input.GetButton("Detonate") ){
 				if(User)

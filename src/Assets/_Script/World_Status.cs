@@ -377,7 +377,7 @@ public class World_Status : MonoBehaviour {
 			if (User.GetGameMode() == 1) {
 				if (PerfectFlag == true) {
 					if (CurrentWalk <= CurrentTheory)
-						User.IQ += (1 + (CurrentTheory - CurrentWalk) / 2f) * ((User.IQ <= 120) ? (0.1f + Mathf.Min(0.9f,(0.9f * (60 - (User.IQ - 120))/60))) : 1);
+						User.IQ += (1 + (CurrentTheory - CurrentWalk) / 2f) * ((User.IQ > 120) ? (0.1f + Mathf.Min(0.9f,(0.9f * (60 - (User.IQ - 120))/60))) : 1);
 						
 				} else User.IQ -= 1;
 			} else {
