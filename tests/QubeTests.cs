@@ -19,6 +19,13 @@ public class QubeTests : Game {
 		Ready();
 	}
 
+	void ClassicGame() {
+		ToMenu();
+		Menu("Horizontal", 1);
+		Play("tap Detonate");
+		Ready();
+	}
+
 	void UserStage(string quiz) {
 		Directory.CreateDirectory("Stages");
 		if (quiz != null) File.WriteAllText("Stages\\userstage.txt", quiz);
@@ -191,9 +198,7 @@ public class QubeTests : Game {
 
 	[Fact]
 	public void ClearingAStageLoadsTheNextWithFiveMoreIQ() {
-		ToMenu();
-		Menu("Horizontal", 1);
-		Play("tap Detonate");
+		ClassicGame();
 		for (int plate = 0; plate < 9; plate++) ClassicPlate(plate == 0);
 		Assert.Equal(99, Find<UserData>().IQ);
 		Assert.Equal(57, Find<UserData>().Coin);
@@ -204,10 +209,7 @@ public class QubeTests : Game {
 
 	[Fact]
 	public void AboveAnIQOf120APerfectClassicPlateGainsLess() {
-		ToMenu();
-		Menu("Horizontal", 1);
-		Play("tap Detonate");
-		Ready();
+		ClassicGame();
 		Find<UserData>().IQ = 150;
 		ClassicPlate(true);
 		Assert.Equal(150.55f, Find<UserData>().IQ, 3);
@@ -215,10 +217,7 @@ public class QubeTests : Game {
 
 	[Fact]
 	public void TheClassicModeTakesItsQuizzesAndTheoryFromTheStageFile() {
-		ToMenu();
-		Menu("Horizontal", 1);
-		Play("tap Detonate");
-		Ready();
+		ClassicGame();
 		Assert.Equal(1, Find<UserData>().GetGameMode());
 		Assert.Equal(2, World.CurrentTheory);
 		Assert.Equal(2, World.Stage.CurrentStageData.length);
@@ -249,10 +248,7 @@ public class QubeTests : Game {
 
 	[Fact]
 	public void ALostClassicPlateCostsOneIQ() {
-		ToMenu();
-		Menu("Horizontal", 1);
-		Play("tap Detonate");
-		Ready();
+		ClassicGame();
 		FinishPlate();
 		Assert.Equal(89, Find<UserData>().IQ);
 		Assert.Equal(30, Find<UserData>().Coin);
