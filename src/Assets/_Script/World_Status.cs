@@ -90,8 +90,8 @@ public class World_Status : MonoBehaviour {
 		
 		WCamera = (Widget_Camera)GameObject.FindWithTag("MainCamera").GetComponent(typeof(Widget_Camera));
 		
-		GameObject tmp = GameObject.FindWithTag("UserData");
-		if (tmp) User = (UserData)tmp.GetComponent(typeof(UserData));
+		GameObject userObject = GameObject.FindWithTag("UserData");
+		if (userObject) User = (UserData)userObject.GetComponent(typeof(UserData));
 
 		pr_Qube.gameObject.renderer.material.SetTexture("_MainTex", QubeTex[0]);
 		pr_Qube_Wall.renderer.material.SetTexture("_MainTex", FloorTex);
@@ -108,24 +108,15 @@ public class World_Status : MonoBehaviour {
 	public virtual void Initialize() {
 		ResetStage();
 		WCamera.Init();
-		float _x = _root.PosX - (2.5f * X_Size) - 1;
-		{
-			Vector3 tmp311 = Wall_Left.position;
-			tmp311.x = _x;
-			Wall_Left.position = tmp311;
-		}
-		_x = _root.PosX + (2.5f * X_Size) + 1;
-		{
-			Vector3 tmp313 = Wall_Right.position;
-			tmp313.x = _x;
-			Wall_Right.position = tmp313;
-		}
-		int _z = _root.PosZ + 1;
-		{
-			Vector3 tmp315 = Wall_Front.position;
-			tmp315.z = _z;
-			Wall_Front.position = tmp315;
-		}
+		Vector3 position = Wall_Left.position;
+		position.x = _root.PosX - (2.5f * X_Size) - 1;
+		Wall_Left.position = position;
+		position = Wall_Right.position;
+		position.x = _root.PosX + (2.5f * X_Size) + 1;
+		Wall_Right.position = position;
+		position = Wall_Front.position;
+		position.z = _root.PosZ + 1;
+		Wall_Front.position = position;
 		Sound.ChangeSoundVolume(User.SEVolume, User.BGMVolume);
 		Sound.StartCoroutine_Auto(Sound.PlayBGM(User.GetGameMode() == 2));
 		Render.StartCoroutine_Auto(Render.EndBlackOut(0.5f));
@@ -199,8 +190,7 @@ public class World_Status : MonoBehaviour {
 		Qubes = new Qube_Status[Row_Size,X_Size];
 		for (int y = 0; y < Row_Size; y++) {
 			for (int x = 0; x < X_Size; x++) {
-				Transform pr_QubeClone;
-				pr_QubeClone = (Transform)Instantiate(pr_Qube, _root.CellToPos(x, (_root.PosYQube + 100) + (30 * y), y), Quaternion.identity);
+				Transform pr_QubeClone = (Transform)Instantiate(pr_Qube, _root.CellToPos(x, (_root.PosYQube + 100) + (30 * y), y), Quaternion.identity);
 				Qubes[y,x] = (Qube_Status)pr_QubeClone.GetComponent(typeof(Qube_Status));
 				Qubes[y,x].SetCurrentPosition(new Vec2Int(x,y));
 			}
@@ -336,17 +326,17 @@ public class World_Status : MonoBehaviour {
 	
 	public virtual void CheckAboveQubes(int zs) {
 		if (zs <= Qube_FlontLine) {
-			int _m = Qube_MoveZFront - 1 - (Qube_FlontLine - zs);
-			int mz = _m - Qube_MoveZBack;
-			if (_m >= Row_Size) return;
-			if (mz < 0) return;
+			int row = Qube_MoveZFront - 1 - (Qube_FlontLine - zs);
+			int guardRow = row - Qube_MoveZBack;
+			if (row >= Row_Size) return;
+			if (guardRow < 0) return;
 			for (int i = 0; i < X_Size; i++) {
-				if (Qubes[_m,i]) {
-					Qubes[_m,i].Falling = true;
-					QubeGuards[mz,i].position = Vector3.zero;
+				if (Qubes[row,i]) {
+					Qubes[row,i].Falling = true;
+					QubeGuards[guardRow,i].position = Vector3.zero;
 				}
 			}
-			FallingQubeRowsBegin = _m;
+			FallingQubeRowsBegin = row;
 		}
 	}
 	
@@ -425,9 +415,9 @@ public class World_Status : MonoBehaviour {
 			Render.HideWalk();
 			Render.SetStar();
 			if (CharaEntity.position.z > (_root.PosZ - 2.5f) - (Row_Size * 5)) {
-				Vector3 tmp316 = Wall_Back.position;
-				tmp316.z = 0;
-				Wall_Back.position = tmp316;
+				Vector3 position = Wall_Back.position;
+				position.z = 0;
+				Wall_Back.position = position;
 				CharaStatus.isMovable = false;
 				CharaStatus.TargetPosition = (_root.PosZ - 2.5f) - (Row_Size * 5);
 			} else {
@@ -683,41 +673,22 @@ public class World_Status : MonoBehaviour {
 	}
 	
 	public virtual void SetFloorTransform() {
-		float _scale = 0.5f * X_Size;
-		{
-			Vector3 tmp318 = Floor_Mirroring.localScale;
-			tmp318.x = _scale;
-			Floor_Mirroring.localScale = tmp318;
-		}
-		_scale = 0.5f * Z_Size;
-		{
-			Vector3 tmp320 = Floor_Mirroring.localScale;
-			tmp320.z = _scale;
-			Floor_Mirroring.localScale = tmp320;
-		}
-		int _tmp321 = _root.PosX;
-		{
-			Vector3 tmp322 = Floor_Mirroring.position;
-			tmp322.x = (float)_tmp321;
-			Floor_Mirroring.position = tmp322;
-		}
-		float _posz = _root.PosZ - (2.5f * Z_Size);
-		{
-			Vector3 tmp324 = Floor_Mirroring.position;
-			tmp324.z = _posz;
-			Floor_Mirroring.position = tmp324;
-		}
-		Floor_Mirroring.renderer.material.SetTextureScale("_MainTex",new Vector2((float)X_Size,(float)Z_Size));
+		Vector3 scale = Floor_Mirroring.localScale;
+		scale.x = 0.5f * X_Size;
+		scale.z = 0.5f * Z_Size;
+		Floor_Mirroring.localScale = scale;
+		Vector3 position = Floor_Mirroring.position;
+		position.x = _root.PosX;
+		position.z = _root.PosZ - (2.5f * Z_Size);
+		Floor_Mirroring.position = position;
+		Floor_Mirroring.renderer.material.SetTextureScale("_MainTex",new Vector2(X_Size,Z_Size));
 	}
 	
 	public virtual void SetNewPosMaxZ() {
 		_root.PosMaxZ = _root.PosZ - (5 * Z_Size);
-		float _zs = _root.PosMaxZ - 1;
-		{
-			Vector3 tmp326 = Wall_Back.position;
-			tmp326.z = _zs;
-			Wall_Back.position = tmp326;
-		}
+		Vector3 position = Wall_Back.position;
+		position.z = _root.PosMaxZ - 1;
+		Wall_Back.position = position;
 	}
 	public virtual void SetWallUntilCreateMountain() {
 		for (int i = 0; i < X_Size; i++) QubeGuards[0,i].position = new Vector3(2.5f + _root.PosMinX + (i * 5), _root.PosYQube - 2.5f, _root.PosZ - (Row_Size * 5));
@@ -730,8 +701,7 @@ public class World_Status : MonoBehaviour {
 	
 	public virtual void SetBomb() {
 		if (PanelState == PANELSTATE.EMPTY) {
-			Vec2Int PlayerPos;
-			PlayerPos = GetPlayerCell();
+			Vec2Int PlayerPos = GetPlayerCell();
 			if (Panels.CallBomb(PlayerPos) < 0) return;
 			PanelState = PANELSTATE.READY;
 			Sound.PlaySE(5);
