@@ -1,35 +1,35 @@
+using UnityEngine;
+
 [System.Serializable]
-public class Qube_Status : UnityEngine.MonoBehaviour
+public class Qube_Status : MonoBehaviour
 {
 	public int Type = 0;
 	public bool IsNearEXQube = false;
 	public Vec2Int CurrentPosition;
-	public UnityEngine.Vector3 CurrentRotation = UnityEngine.Vector3.zero;
-	public UnityEngine.Vector3 CurrentRotateAxis = UnityEngine.Vector3.zero;
+	public Vector3 CurrentRotation = Vector3.zero;
+	public Vector3 CurrentRotateAxis = Vector3.zero;
 	public bool Falling = false;
 	public float FallDy = -40;
 	public bool IsGrounded = false;
-	public UnityEngine.Transform Entity;
+	public Transform Entity;
 	public virtual void Awake()
 	{
-		Entity = this.transform;
-		CurrentRotateAxis = new UnityEngine.Vector3(Entity.position.x, (_root.PosYQube - 2.5f), (Entity.position.z - 2.5f) );
-		CurrentRotation = UnityEngine.Vector3.zero;
+		Entity = transform;
+		CurrentRotateAxis = new Vector3(Entity.position.x, _root.PosYQube - 2.5f, Entity.position.z - 2.5f);
+		CurrentRotation = Vector3.zero;
 	}
 	public virtual void FixedUpdate()
 	{
 		if (IsGrounded == false)
 		{
-			float newY = Entity.position.y - 100 * UnityEngine.Time.deltaTime;
-			UnityEngine.Vector3 position = Entity.position;
-			position.y = newY;
+			Vector3 position = Entity.position;
+			position.y -= 100 * Time.deltaTime;
 			Entity.position = position;
 			
-			if (!(Entity.position.y > _root.PosYQube))
+			if (Entity.position.y <= _root.PosYQube)
 			{
-				float groundY = _root.PosYQube;
-				UnityEngine.Vector3 groundPosition = Entity.position;
-				groundPosition.y = groundY;
+				Vector3 groundPosition = Entity.position;
+				groundPosition.y = _root.PosYQube;
 				Entity.position = groundPosition;
 				
 				IsGrounded = true;
@@ -49,7 +49,7 @@ public class Qube_Status : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			Entity.RotateAround(CurrentRotateAxis, UnityEngine.Vector3.right, QubeRotateAmount);
+			Entity.RotateAround(CurrentRotateAxis, Vector3.right, QubeRotateAmount);
 			result = 0;
 		}
 
@@ -64,18 +64,18 @@ public class Qube_Status : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			CurrentPosition.y = (CurrentPosition.y + 1);
+			CurrentPosition.y++;
 			CurrentRotation.x -= 90;
 			
-			if (!(CurrentRotation.x > -360))
+			if (CurrentRotation.x <= -360)
 			{
-				CurrentRotation.x = (CurrentRotation.x + 360);
+				CurrentRotation.x += 360;
 			}
 			
 			Entity.position = _root.CellToPos(CurrentPosition.x, _root.PosYQube, CurrentPosition.y);
 			Entity.eulerAngles = CurrentRotation;
-			CurrentRotateAxis.z = (CurrentRotateAxis.z - 5);
-			result = ((CurrentPosition.y < StageLength) ? 0 : 1);
+			CurrentRotateAxis.z -= 5;
+			result = (CurrentPosition.y < StageLength) ? 0 : 1;
 		}
 
 		return result;
@@ -90,9 +90,8 @@ public class Qube_Status : UnityEngine.MonoBehaviour
 		else
 		{
 			FallDy *= 1.1f;
-			float newY = Entity.position.y + FallDy * UnityEngine.Time.deltaTime;
-			UnityEngine.Vector3 position = Entity.position;
-			position.y = newY;
+			Vector3 position = Entity.position;
+			position.y += FallDy * Time.deltaTime;
 			Entity.position = position;
 			if (Entity.position.y >= 20)
 			{
@@ -100,7 +99,7 @@ public class Qube_Status : UnityEngine.MonoBehaviour
 			}
 			else
 			{
-				UnityEngine.Object.Destroy(this.gameObject);
+				Destroy(gameObject);
 				result = 1;
 			}
 		}
@@ -109,7 +108,7 @@ public class Qube_Status : UnityEngine.MonoBehaviour
 	}
 	public virtual void DestroyQube()
 	{
-		UnityEngine.Object.Destroy(this.gameObject);
+		Destroy(gameObject);
 	}
 	public virtual void Main()
 	{

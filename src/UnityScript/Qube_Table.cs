@@ -1,5 +1,7 @@
+using UnityEngine;
+
 [System.Serializable]
-public class Qube_Table : UnityEngine.MonoBehaviour
+public class Qube_Table : MonoBehaviour
 {
 	[System.NonSerialized]
 	public static int[] X_SizeByStage = new int[] { 0,4,4,5,5,6,7,7,8,9 };

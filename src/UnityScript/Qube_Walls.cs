@@ -1,9 +1,9 @@
-using System;
+using UnityEngine;
 
 [System.Serializable]
-public class Qube_Walls : UnityEngine.MonoBehaviour
+public class Qube_Walls : MonoBehaviour
 {
-	public UnityEngine.GameObject[,] Walls;
+	public GameObject[,] Walls;
 	public int QubeWallsBreakCount = 0;
 	public float BreakingCount = 0;
 	public int BreakingRow = 0;
@@ -17,7 +17,7 @@ public class Qube_Walls : UnityEngine.MonoBehaviour
 	public World_Status World;
 	public virtual void Awake()
 	{
-		World = ((World_Status)GetComponent(typeof(World_Status)));
+		World = (World_Status)GetComponent(typeof(World_Status));
 	}
 	public virtual void Initialize()
 	{
@@ -26,33 +26,27 @@ public class Qube_Walls : UnityEngine.MonoBehaviour
 		QubeWallsBreakCount = 0;
 		int z;
 		int x;
-		int hiddenY = (-500);
-		UnityEngine.Vector3 coverPosition = World.QubeWallCover.position;
-		coverPosition.y = hiddenY;
+		Vector3 coverPosition = World.QubeWallCover.position;
+		coverPosition.y = -500;
 		World.QubeWallCover.position = coverPosition;
-		World.QubeWallCover.renderer.material.SetTextureScale("_MainTex", new UnityEngine.Vector2(xSize, 1));
-		float coverScaleX = 0.5f * xSize;
-		UnityEngine.Vector3 coverScale = World.QubeWallCover.localScale;
-		coverScale.x = coverScaleX;
+		World.QubeWallCover.renderer.material.SetTextureScale("_MainTex", new Vector2(xSize, 1));
+		Vector3 coverScale = World.QubeWallCover.localScale;
+		coverScale.x = 0.5f * xSize;
 		World.QubeWallCover.localScale = coverScale;
-		Walls = new UnityEngine.GameObject[_root.ZSize_MAX, xSize];
+		Walls = new GameObject[_root.ZSize_MAX, xSize];
+		for (z = 0; z < z_Size; z++)
 		{
-			for (z = 0; z < z_Size; z = (z + 1))
+			if (z == 0 || z == z_Size - 1)
 			{
-				if (((z == 0) || (z == (z_Size - 1))))
+				for (x = 0; x < xSize; x++)
 				{
-					x = 0;
-					while (x < xSize)
-					{
-						Walls[z, x] = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(World.pr_Qube_Wall, _root.CellToPos(x, 90, z), UnityEngine.Quaternion.identity));
-						x = (x + 1);
-					}
+					Walls[z, x] = (GameObject)Instantiate(World.pr_Qube_Wall, _root.CellToPos(x, 90, z), Quaternion.identity);
 				}
-				else
-				{
-					Walls[z, 0] = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(World.pr_Qube_Wall, _root.CellToPos(0, 90, z), UnityEngine.Quaternion.identity));
-					Walls[z, (xSize - 1)] = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(World.pr_Qube_Wall, _root.CellToPos((xSize - 1), 90, z), UnityEngine.Quaternion.identity));
-				}
+			}
+			else
+			{
+				Walls[z, 0] = (GameObject)Instantiate(World.pr_Qube_Wall, _root.CellToPos(0, 90, z), Quaternion.identity);
+				Walls[z, xSize - 1] = (GameObject)Instantiate(World.pr_Qube_Wall, _root.CellToPos(xSize - 1, 90, z), Quaternion.identity);
 			}
 		}
 		BreakingRow = -1;
@@ -60,7 +54,7 @@ public class Qube_Walls : UnityEngine.MonoBehaviour
 	}
 	public virtual void BreakOneRow()
 	{
-		QubeWallsBreakCount = (QubeWallsBreakCount + 1);
+		QubeWallsBreakCount++;
 	}
 	public virtual System.Collections.IEnumerator WallUpdate()
 	{
@@ -70,33 +64,31 @@ public class Qube_Walls : UnityEngine.MonoBehaviour
 		{
 			if (QubeWallsBreakCount > 0)
 			{
-				QubeWallsBreakCount = (QubeWallsBreakCount - 1);
-				World.Z_Size = (World.Z_Size - 1);
+				QubeWallsBreakCount--;
+				World.Z_Size--;
 				BreakingRow = World.Z_Size;
 				BreakingCount = BreakingSpeed;
 				BreakingSE = false;
-				xSize = (World.X_Size - 1);
-				int backRow = (World.Z_Size - 1);
-				x = 1;
-				while (x < xSize)
+				xSize = World.X_Size - 1;
+				int backRow = World.Z_Size - 1;
+				for (x = 1; x < xSize; x++)
 				{
-					Walls[backRow, x] = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(World.pr_Qube_Wall, _root.CellToPos(x, 90, backRow), UnityEngine.Quaternion.identity));
-					x = (x + 1);
+					Walls[backRow, x] = (GameObject)Instantiate(World.pr_Qube_Wall, _root.CellToPos(x, 90, backRow), Quaternion.identity);
 				}
-				World.QubeWallCover.position = new UnityEngine.Vector3(_root.PosX, 150.03f, (-2.5f + _root.PosZ - (BreakingRow * 5)));
+				World.QubeWallCover.position = new Vector3(_root.PosX, 150.03f, -2.5f + _root.PosZ - (BreakingRow * 5));
 				World.SetFloorTransform();
 				BreakingDY = BreakingDY_Default;
 				World.Panels.DeleteAbovePanels(BreakingRow);
-				yield return new UnityEngine.WaitForSeconds(2);
+				yield return new WaitForSeconds(2);
 				World.CheckAboveQubes(BreakingRow);
 			}
 		}
 		else
 		{
 			xSize = World.X_Size;
-			BreakingCount -= UnityEngine.Time.deltaTime;
+			BreakingCount -= Time.deltaTime;
 			
-			if (!(BreakingCount >= 1.5f))
+			if (BreakingCount < 1.5f)
 			{
 				if (BreakingSE == false)
 				{
@@ -104,38 +96,31 @@ public class Qube_Walls : UnityEngine.MonoBehaviour
 					World.Sound.PlaySE(8);
 				}
 				BreakingDY *= 1.05f;
-				float coverY = World.QubeWallCover.position.y - BreakingDY * UnityEngine.Time.deltaTime;
-				UnityEngine.Vector3 coverPosition = World.QubeWallCover.position;
-				coverPosition.y = coverY;
+				Vector3 coverPosition = World.QubeWallCover.position;
+				coverPosition.y -= BreakingDY * Time.deltaTime;
 				World.QubeWallCover.position = coverPosition;
+				for (x = 0; x < xSize; x++)
 				{
-					for (x = 0; x < xSize; x = (x + 1))
+					if (Walls[BreakingRow, x] != null)
 					{
-						if (Walls[BreakingRow, x] != null)
-						{
-							float wallY = Walls[BreakingRow, x].transform.position.y - BreakingDY * UnityEngine.Time.deltaTime;
-							UnityEngine.Vector3 wallPosition = Walls[BreakingRow, x].transform.position;
-							wallPosition.y = wallY;
-							Walls[BreakingRow, x].transform.position = wallPosition;
-						}
+						Vector3 wallPosition = Walls[BreakingRow, x].transform.position;
+						wallPosition.y -= BreakingDY * Time.deltaTime;
+						Walls[BreakingRow, x].transform.position = wallPosition;
 					}
 				}
 			}
 
-			if (!(BreakingCount > 0))
+			if (BreakingCount <= 0)
 			{
+				for (x = 0; x < xSize; x++)
 				{
-					for (x = 0; x < xSize; x = (x + 1))
+					if (Walls[BreakingRow, x] != null)
 					{
-						if (Walls[BreakingRow, x] != null)
-						{
-							UnityEngine.Object.Destroy(Walls[BreakingRow, x]);
-						}
+						Destroy(Walls[BreakingRow, x]);
 					}
 				}
-				int hiddenY = (-500);
-				UnityEngine.Vector3 hiddenPosition = World.QubeWallCover.position;
-				hiddenPosition.y = hiddenY;
+				Vector3 hiddenPosition = World.QubeWallCover.position;
+				hiddenPosition.y = -500;
 				World.QubeWallCover.position = hiddenPosition;
 				BreakingRow = -1;
 				World.SetNewPosMaxZ();
@@ -145,19 +130,15 @@ public class Qube_Walls : UnityEngine.MonoBehaviour
 		if (AddingRow != -1)
 		{
 			World.BoostMode = true;
+			for (x = 0; x < World.X_Size; x++)
 			{
-				for (x = 0; x < World.X_Size; x = (x + 1))
-				{
-					float wallZ = Walls[AddingRow, x].transform.position.z + 50 / AddingSpeed * UnityEngine.Time.deltaTime;
-					UnityEngine.Vector3 addingPosition = Walls[AddingRow, x].transform.position;
-					addingPosition.z = wallZ;
-					Walls[AddingRow, x].transform.position = addingPosition;
-				}
-				float coverZ = World.QubeWallCover.position.z + 50 / AddingSpeed * UnityEngine.Time.deltaTime;
-				UnityEngine.Vector3 addingCoverPosition = World.QubeWallCover.position;
-				addingCoverPosition.z = coverZ;
-				World.QubeWallCover.position = addingCoverPosition;
+				Vector3 addingPosition = Walls[AddingRow, x].transform.position;
+				addingPosition.z += 50 / AddingSpeed * Time.deltaTime;
+				Walls[AddingRow, x].transform.position = addingPosition;
 			}
+			Vector3 addingCoverPosition = World.QubeWallCover.position;
+			addingCoverPosition.z += 50 / AddingSpeed * Time.deltaTime;
+			World.QubeWallCover.position = addingCoverPosition;
 		}
 	}
 	public virtual System.Collections.IEnumerator AddOneRow()
@@ -170,32 +151,28 @@ public class Qube_Walls : UnityEngine.MonoBehaviour
 				AddingRow = -1;
 				yield break;
 			}
-			int x = 0;
-			while (x < World.X_Size)
+			int x;
+			for (x = 0; x < World.X_Size; x++)
 			{
-				Walls[AddingRow, x] = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(World.pr_Qube_Wall, _root.CellToPos(x, 90, (AddingRow + 10)), UnityEngine.Quaternion.identity));
-				x = (x + 1);
+				Walls[AddingRow, x] = (GameObject)Instantiate(World.pr_Qube_Wall, _root.CellToPos(x, 90, AddingRow + 10), Quaternion.identity);
 			}
-			World.QubeWallCover.position = new UnityEngine.Vector3(_root.PosX, 150.03f, (-2.5f + _root.PosZ - ((AddingRow + 10) * 5)));
+			World.QubeWallCover.position = new Vector3(_root.PosX, 150.03f, -2.5f + _root.PosZ - ((AddingRow + 10) * 5));
 			AddingCount = AddingSpeed;
 			World.Sound.PlaySE(9);
-			yield return new UnityEngine.WaitForSeconds(AddingSpeed);
+			yield return new WaitForSeconds(AddingSpeed);
 			World.Sound.PlaySE(7);
-			for (x = 0; x < World.X_Size; x = (x + 1))
+			for (x = 0; x < World.X_Size; x++)
 			{
 				Walls[AddingRow, x].transform.position = _root.CellToPos(x, 90, AddingRow);
 			}
-			x = 1;
-			while (x < (World.X_Size - 1))
+			for (x = 1; x < World.X_Size - 1; x++)
 			{
-				UnityEngine.Object.Destroy(Walls[(AddingRow - 1), x]);
-				x = (x + 1);
+				Destroy(Walls[AddingRow - 1, x]);
 			}
-			int hiddenY = (-500);
-			UnityEngine.Vector3 coverPosition = World.QubeWallCover.position;
-			coverPosition.y = hiddenY;
+			Vector3 coverPosition = World.QubeWallCover.position;
+			coverPosition.y = -500;
 			World.QubeWallCover.position = coverPosition;
-			World.Z_Size = (World.Z_Size + 1);
+			World.Z_Size++;
 			World.SetFloorTransform();
 			AddingRow = -1;
 			World.SetNewPosMaxZ();
@@ -206,17 +183,16 @@ public class Qube_Walls : UnityEngine.MonoBehaviour
 		if (BreakingRow != -1)
 		{
 			int x;
-			for (x = 0; x < World.X_Size; x = (x + 1))
+			for (x = 0; x < World.X_Size; x++)
 			{
 				if (Walls[BreakingRow, x] != null)
 				{
-					UnityEngine.Object.Destroy(Walls[BreakingRow, x]);
+					Destroy(Walls[BreakingRow, x]);
 				}
 			}
 
-			int hiddenY = (-500);
-			UnityEngine.Vector3 coverPosition = World.QubeWallCover.position;
-			coverPosition.y = hiddenY;
+			Vector3 coverPosition = World.QubeWallCover.position;
+			coverPosition.y = -500;
 			World.QubeWallCover.position = coverPosition;
 			BreakingRow = -1;
 			World.SetNewPosMaxZ();
