@@ -147,7 +147,7 @@ public class World_Render : MonoBehaviour {
 		g_Cursur.enabled = false;
 		g_Continue.enabled = false;
 		g_Black.enabled = true;
-		g_Black.pixelInset = new Rect(-1f, -1f, (float)Screen.width + 1f, (float)Screen.height + 1f);
+		g_Black.pixelInset = new Rect(-1f, -1f, Screen.width + 1f, Screen.height + 1f);
 		g_Black.color = new Color(0f, 0f, 0f, 1f);
 		g_iqnum[0].enabled = false;
 		g_iqnum[1].enabled = false;
@@ -190,14 +190,8 @@ public class World_Render : MonoBehaviour {
 		g_Messages.texture = newTexture;
 		Rect inset = g_Messages.pixelInset;
 		inset.width = newTexture.width;
-		g_Messages.pixelInset = inset;
-		inset = g_Messages.pixelInset;
 		inset.height = newTexture.height;
-		g_Messages.pixelInset = inset;
-		inset = g_Messages.pixelInset;
 		inset.x = (0 - newTexture.width) / 2;
-		g_Messages.pixelInset = inset;
-		inset = g_Messages.pixelInset;
 		inset.y = (0 - newTexture.height) / 2;
 		g_Messages.pixelInset = inset;
 		g_Messages.color = new Color(0.5f, 0.5f, 0.5f, 0f);
@@ -265,7 +259,7 @@ public class World_Render : MonoBehaviour {
 	/// <param name="Speed">Speed.</param>
 	public virtual IEnumerator BlackOut(float Speed) {
 		g_Black.enabled = true;
-		g_Black.pixelInset = new Rect(-1f, -1f, (float)Screen.width + 1f, (float)Screen.height + 1f);
+		g_Black.pixelInset = new Rect(-1f, -1f, Screen.width + 1f, Screen.height + 1f);
 		float alpha = 0;
 		while (true)
 		{
@@ -285,7 +279,7 @@ public class World_Render : MonoBehaviour {
 	/// </summary>
 	public virtual void BlackOutImmediatery() {
 		g_Black.enabled = true;
-		g_Black.pixelInset = new Rect(-1f, -1f, (float)Screen.width + 1f, (float)Screen.height + 1f);
+		g_Black.pixelInset = new Rect(-1f, -1f, Screen.width + 1f, Screen.height + 1f);
 		g_Black.color = new Color(0f, 0f, 0f, 1f);
 	}
     
@@ -302,7 +296,7 @@ public class World_Render : MonoBehaviour {
 	/// <returns>The black out.</returns>
 	/// <param name="Speed">Speed.</param>
 	public virtual IEnumerator EndBlackOut(float Speed) {
-		g_Black.pixelInset = new Rect(-1f, -1f, (float)Screen.width + 1f, (float)Screen.height + 1f);
+		g_Black.pixelInset = new Rect(-1f, -1f, Screen.width + 1f, Screen.height + 1f);
 		float alpha = 1f;
 		while (true) {
 			alpha -= Speed * Time.deltaTime;
@@ -326,8 +320,6 @@ public class World_Render : MonoBehaviour {
 		g_Cursur.enabled = true;
 		Rect inset = g_Cursur.pixelInset;
 		inset.x = x;
-		g_Cursur.pixelInset = inset;
-		inset = g_Cursur.pixelInset;
 		inset.y = y;
 		g_Cursur.pixelInset = inset;
 	}
@@ -382,7 +374,7 @@ public class World_Render : MonoBehaviour {
 			g_NumBelow.pixelInset = inset;
 		}
 		g_NumBelow.texture = tx_Num[World.CurrentTheory % 10];
-		g_NumBelow10.texture = tx_Num[(int)Mathf.Floor((float)(World.CurrentTheory / 10))];
+		g_NumBelow10.texture = tx_Num[(int)Mathf.Floor(World.CurrentTheory / 10)];
 		if (World.CurrentWalk >= 10) {
 			g_NumAbove10.enabled = true;
 			inset = g_NumAbove10.pixelInset;
@@ -398,8 +390,8 @@ public class World_Render : MonoBehaviour {
 			g_NumAbove.pixelInset = inset;
 		}
 		g_NumAbove.texture = tx_Num[World.CurrentWalk % 10];
-		g_NumAbove10.texture = tx_Num[(int)Mathf.Floor((float)(World.CurrentWalk / 10))];
-		Color letterColor = default(Color);
+		g_NumAbove10.texture = tx_Num[(int)Mathf.Floor(World.CurrentWalk / 10)];
+		Color letterColor;
 		if (World.CurrentWalk <= World.CurrentTheory) letterColor = Letter_White;
 		else letterColor = Letter_Red;
 		g_NumAbove.color = letterColor;
@@ -498,27 +490,21 @@ public class World_Render : MonoBehaviour {
 	public virtual IEnumerator ShowIQ() {
 		g_youriq.enabled = true;
 		g_youriq.pixelInset = new Rect(-240f, -30f, 256f, 60f);
-		g_iqnum[0].enabled = (g_iqnum[1].enabled = (g_iqnum[2].enabled = true));
+		g_iqnum[0].enabled = g_iqnum[1].enabled = g_iqnum[2].enabled = true;
 		g_iqnum[2].texture = tx_NumBig[(int)(World.User.IQ % 10)];
 		g_iqnum[1].texture = tx_NumBig[(int)(Mathf.Floor(World.User.IQ / 10) % 10)];
 		g_iqnum[0].texture = tx_NumBig[(int)Mathf.Floor(World.User.IQ / 100)];
 		float center = 0.5f;
 		Vector3 position = g_iqnum[2].transform.position;
 		position.x = center;
-		g_iqnum[2].transform.position = position;
-		position = g_iqnum[1].transform.position;
-		position.x = center;
-		g_iqnum[1].transform.position = position;
-		position = g_iqnum[0].transform.position;
-		position.x = center;
-		g_iqnum[0].transform.position = position;
-		position = g_iqnum[2].transform.position;
 		position.y = center;
 		g_iqnum[2].transform.position = position;
 		position = g_iqnum[1].transform.position;
+		position.x = center;
 		position.y = center;
 		g_iqnum[1].transform.position = position;
 		position = g_iqnum[0].transform.position;
+		position.x = center;
 		position.y = center;
 		g_iqnum[0].transform.position = position;
 		g_iqnum[0].pixelInset = new Rect(24f, -43f, 64f, 96f);
@@ -545,7 +531,7 @@ public class World_Render : MonoBehaviour {
 	/// </summary>
 	public virtual void HideIQ() {
 		g_youriq.enabled = false;
-		g_iqnum[0].enabled = (g_iqnum[1].enabled = (g_iqnum[2].enabled = false));
+		g_iqnum[0].enabled = g_iqnum[1].enabled = g_iqnum[2].enabled = false;
 	}
 
 	/// <summary>
@@ -556,14 +542,8 @@ public class World_Render : MonoBehaviour {
 		g_Messages.texture = tx_Messages[4];
 		Rect inset = g_Messages.pixelInset;
 		inset.width = tx_Messages[4].width;
-		g_Messages.pixelInset = inset;
-		inset = g_Messages.pixelInset;
 		inset.height = tx_Messages[4].height;
-		g_Messages.pixelInset = inset;
-		inset = g_Messages.pixelInset;
 		inset.x = (0 - tx_Messages[4].width) / 2;
-		g_Messages.pixelInset = inset;
-		inset = g_Messages.pixelInset;
 		inset.y = (0 - tx_Messages[4].height) / 2;
 		g_Messages.pixelInset = inset;
 		g_Messages.color = new Color(0.5f, 0.5f, 0.5f, 1);
@@ -593,30 +573,24 @@ public class World_Render : MonoBehaviour {
 		if (coin > 999) coin = 999;
 		if (coin < 0) coin = 0;
 		g_Coin.enabled = true;
-		g_iqnum[0].enabled = (g_iqnum[1].enabled = (g_iqnum[2].enabled = true));
+		g_iqnum[0].enabled = g_iqnum[1].enabled = g_iqnum[2].enabled = true;
 		Vector3 position = g_iqnum[2].transform.position;
 		position.x = 0;
-		g_iqnum[2].transform.position = position;
-		position = g_iqnum[1].transform.position;
-		position.x = 0;
-		g_iqnum[1].transform.position = position;
-		position = g_iqnum[0].transform.position;
-		position.x = 0;
-		g_iqnum[0].transform.position = position;
-		position = g_iqnum[2].transform.position;
 		position.y = 0;
 		g_iqnum[2].transform.position = position;
 		position = g_iqnum[1].transform.position;
+		position.x = 0;
 		position.y = 0;
 		g_iqnum[1].transform.position = position;
 		position = g_iqnum[0].transform.position;
+		position.x = 0;
 		position.y = 0;
 		g_iqnum[0].transform.position = position;
 		g_iqnum[0].pixelInset = new Rect(90f, 30f, 33f, 40f);
 		g_iqnum[1].pixelInset = new Rect(122f, 30f, 33f, 40f);
 		g_iqnum[2].pixelInset = new Rect(154f, 30f, 33f, 40f);
-		g_iqnum[0].texture = tx_NumMed[(int)Mathf.Floor((float)(coin / 100))];
-		g_iqnum[1].texture = tx_NumMed[(int)(Mathf.Floor((float)(coin / 10)) % 10)];
+		g_iqnum[0].texture = tx_NumMed[(int)Mathf.Floor(coin / 100)];
+		g_iqnum[1].texture = tx_NumMed[(int)(Mathf.Floor(coin / 10) % 10)];
 		g_iqnum[2].texture = tx_NumMed[coin % 10];
 		g_Coin.color = new Color(0.5f, 0.5f, 0.5f, alpha);
 		g_iqnum[0].color = new Color(0.5f, 0.5f, 0.5f, alpha);
@@ -629,7 +603,7 @@ public class World_Render : MonoBehaviour {
 	/// </summary>
 	public virtual void HideCoin() {
 		g_Coin.enabled = false;
-		g_iqnum[0].enabled = (g_iqnum[1].enabled = (g_iqnum[2].enabled = false));
+		g_iqnum[0].enabled = g_iqnum[1].enabled = g_iqnum[2].enabled = false;
 	}
 
 	/// <summary>
@@ -659,8 +633,8 @@ public class World_Render : MonoBehaviour {
 			else if (FakeCoin < myCoin) FakeCoin++;
 			else if (FakeCoin == myCoin) break;
 			
-			g_iqnum[0].texture = tx_NumMed[(int)Mathf.Floor((float)(FakeCoin / 100))];
-			g_iqnum[1].texture = tx_NumMed[(int)(Mathf.Floor((float)(FakeCoin / 10)) % 10)];
+			g_iqnum[0].texture = tx_NumMed[(int)Mathf.Floor(FakeCoin / 100)];
+			g_iqnum[1].texture = tx_NumMed[(int)(Mathf.Floor(FakeCoin / 10) % 10)];
 			g_iqnum[2].texture = tx_NumMed[FakeCoin % 10];
 			yield return null;
 		}
