@@ -11,11 +11,11 @@ public class World_Stage : MonoBehaviour {
 		if(id > 10 || id < 1)
 			return;
 		
-		CurrentStageData = new UnityScript.Lang.Array(Stages[id - 1].text.Split("\n"[0]));
+		CurrentStageData = new UnityScript.Lang.Array(Stages[id - 1].text.Split('\n'));
 	}
 	
 	public string LoadRandomQuiz(){
-		int rand = (int)Mathf.Floor(UnityEngine.Random.value * CurrentStageData.length);
+		int rand = (int)Mathf.Floor(Random.value * CurrentStageData.length);
 		string retStr = CurrentStageData[rand].ToString();
 		
 		if(CurrentStageData.length > 1)
@@ -40,7 +40,7 @@ public class World_Stage : MonoBehaviour {
 				CurrentStageData.Push("14301333333333333333333333333333333333333333333333333333333333333333333333333333333333\n");
 			}
 			else{
-				CurrentStageData = new UnityScript.Lang.Array(line.Split("\n"[0]));
+				CurrentStageData = new UnityScript.Lang.Array(line.Split('\n'));
 				id = int.Parse(line.Substring(1, 1));
 			}
 			

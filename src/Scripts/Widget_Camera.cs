@@ -40,7 +40,7 @@ public class Widget_Camera : MonoBehaviour
 	
 	public virtual void Init ()
 	{
-		if(World.User.GetGameMode() == 3)
+		if(World.User.GetGameMode() == GAME_MODE.TIMEATTACK)
 		{
 			distance = 6.3f;
 			height = 1.4f;
@@ -72,7 +72,7 @@ public class Widget_Camera : MonoBehaviour
 		if(CameraMode == CAMERA_MODE.DEFAULT)
 		{
 			
-			wantedHeight = (float)target.position.y + (float)height;
+			wantedHeight = target.position.y + (float)height;
 			wantedRotationX = _root.PosX + (target.position.x - _root.PosX) / (World.X_Size * 5f / 2f * 1.5f) * distanceMaximumX;
 			wantedHeightZ = (float)(target.position.z - distance );
 			
@@ -123,9 +123,8 @@ public class Widget_Camera : MonoBehaviour
 		transform.position = CAM_STAGESTART_trans;
 		
 		Quaternion t = transform.rotation;
-		Vector3 a = CAM_STAGESTART_angle;
 		
-		t.eulerAngles = a;
+		t.eulerAngles = CAM_STAGESTART_angle;
 		
 		transform.rotation = t;
 		
@@ -171,11 +170,9 @@ public class Widget_Camera : MonoBehaviour
 		LockCamera = true;
 		
 		transform.position = new Vector3( target.position.x, 32f, target.position.z - 1 );
-		var Eular = new Vector3(-90, 0, 0);
 		Quaternion t = transform.rotation;
-		Vector3 a = Eular;
 		
-		t.eulerAngles = a;
+		t.eulerAngles = new Vector3(-90, 0, 0);
 		
 		transform.rotation = t;
 		

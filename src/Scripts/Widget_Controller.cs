@@ -41,7 +41,7 @@ public class Widget_Controller : MonoBehaviour
   		animation["dash"].layer = 1;
   		animation["dash"].speed = dashAnimationSpeed;
 		
-		this.animation.Stop();
+		animation.Stop();
 		
 		animation.Play("idle");
 	}
@@ -148,8 +148,8 @@ public class Widget_Controller : MonoBehaviour
 		if(transform.position.y < 149)
 		{
 			IsGameOver = true;
-			this.animation.Stop();
-			this.animation.Play("fall");
+			animation.Stop();
+			animation.Play("fall");
 			
 			Vector3 TempPos = transform.position;
 			
@@ -157,11 +157,9 @@ public class Widget_Controller : MonoBehaviour
 			
 			transform.position = TempPos;
 			
-			var Eular = new Vector3(-90, 0, 0);
 			Quaternion t = transform.rotation;
-			Vector3 a = Eular;
 			
-			t.eulerAngles = a;
+			t.eulerAngles = new Vector3(-90, 0, 0);
 			
 			transform.rotation = t;
 			

@@ -15,7 +15,7 @@ public class Effect_System : MonoBehaviour {
 	public GameObject pr_ExQube;
 
     public virtual IEnumerator ShowIceSpear(Vec2Int Pos, int Qube_Type){
-		GameObject ExQube = (GameObject)Instantiate(pr_ExQube, _root.CellToPos(Pos.x, 152.5f, Pos.y), Quaternion.identity);
+		GameObject ExQube = (GameObject)Instantiate(pr_ExQube, _root.CellToPos(Pos.x, _root.PosYQube, Pos.y), Quaternion.identity);
 		GameObject efExplosion = (GameObject)Instantiate(pr_Explosion, new Vector3( 2.5f + _root.PosMinX + Pos.x * 5, 149.85f, _root.PosZ - Pos.y * 5 - 5 ), Quaternion.identity);
 
 		foreach(Transform child in ExQube.transform){

@@ -230,7 +230,7 @@ public partial class Title : MonoBehaviour {
 					}
 					else{
 						audio.Play();
-						User.ChangeGameMode(3);	/// Extra mode
+						User.ChangeGameMode(GAME_MODE.TIMEATTACK);	/// Extra mode
 						GameStart();
 						yield break;
 					}
@@ -291,7 +291,7 @@ public partial class Title : MonoBehaviour {
 	
 	public virtual IEnumerator ShowScores(){
 		g_Screen.enabled = true;
-		g_Screen.pixelInset = new Rect((float)(-1), (float)(-1), (float)(Screen.width+1), (float)(Screen.height+1) );
+		g_Screen.pixelInset = new Rect(-1, -1, Screen.width+1, Screen.height+1);
 		Rect inset;
 		for(int i=0; i<7; ++i){
 			float yvalue = 180-60*i-23;
