@@ -120,10 +120,10 @@ namespace UnityEngine {
 namespace UnityScript.Lang {
 	// Stand-in for UnityScript's Array: a list of objects.
 	public class Array {
-		System.Collections.Generic.List<object> items;
+		List<object> items;
 
 		public Array(params object[] values) {
-			items = new System.Collections.Generic.List<object>(values);
+			items = new List<object>(values);
 		}
 		public int length { get { return items.Count; } }
 		public object this[int index] { get { return items[index]; } }
