@@ -25,14 +25,14 @@ public static class Host {
 
 	public static void Run(TextReader input) {
 		string line;
-		while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+		while ((line = input.ReadLine()) != null)
 			Execute(line);
 	}
 
-	// Runs one command; false when the game has quit.
-	public static bool Execute(string line) {
+	// Runs one command.
+	public static void Execute(string line) {
 		string[] words = line.Split('#')[0].Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-		if (words.Length == 0) return !Engine.QuitRequested;
+		if (words.Length == 0) return;
 		switch (words[0]) {
 			case "wait": Frames((int)Math.Round(Number(words[1]) * 50)); break;
 			case "hold": Input.Set(words[1], true); break;
@@ -49,7 +49,6 @@ public static class Host {
 			case "board": Board(); break;
 			default: Out.WriteLine("unknown command: " + line); break;
 		}
-		return !Engine.QuitRequested;
 	}
 
 	static float Number(string word) {
@@ -65,10 +64,8 @@ public static class Host {
 	}
 
 	public static void Frames(int count) {
-		for (int i = 0; i < count && !Engine.QuitRequested; i++) {
+		for (int i = 0; i < count; i++)
 			Engine.Frame();
-			if (Engine.QuitRequested) Out.WriteLine("quit");
-		}
 	}
 
 	// That field or property of the live component (public or not), or a static one of that type.

@@ -33,7 +33,7 @@ public class TouchStageTests : Game {
 	}
 
 	[Fact]
-	public void TheCornerClickSkipsStagesOneToSixAndEscapeQuits() {
+	public void TheCornerClickSkipsStagesOneToSixAndEscapeGoesBackToTheTitle() {
 		TouchStage();
 		Play("click 0.8 0.1");
 		Assert.Equal(1, World.stg_id);
@@ -44,8 +44,7 @@ public class TouchStageTests : Game {
 		Play("click 0.95 0.05");
 		Assert.Equal(7, World.stg_id);
 		Play("key Escape");
-		Assert.True(Engine.QuitRequested);
-		Assert.EndsWith("quit" + System.Environment.NewLine, Output.ToString());
+		Assert.EndsWith("level Title" + System.Environment.NewLine, Output.ToString());
 	}
 
 	[Fact]

@@ -22,9 +22,6 @@ public class Ex_Event : MonoBehaviour {
 	public void Update () {
 		if(IsActive){
 			if(Input.GetKeyDown(KeyCode.Escape))
-				Application.Quit();
-			
-			if(Input.GetKeyDown(KeyCode.Escape))
 				Application.LoadLevel("Title");
 			else if(Input.GetMouseButtonDown(0) && world.stg_id <= 6){
 				if(Input.mousePosition.x >= Screen.width * 0.9

@@ -18,7 +18,6 @@ namespace UnityEngine {
 		// The host's part: it builds the level it is handed, and learns where the scripts' print and errors go.
 		public static Action<object> LevelBuilder;
 		public static TextWriter Log = Console.Out;
-		public static bool QuitRequested;
 
 		public static void Reset() {
 			objects.Clear();
@@ -26,7 +25,6 @@ namespace UnityEngine {
 			routines.Clear();
 			destroys.Clear();
 			levelToLoad = null;
-			QuitRequested = false;
 			Time.timeScale = 1;
 			Time.time = 0;
 			Random.Seed();
@@ -171,18 +169,13 @@ namespace UnityEngine {
 				DestroyNow(d.Key);
 			}
 			Input.EndFrame();
-			if (levelToLoad == null || QuitRequested) return;
+			if (levelToLoad == null) return;
 			object level = levelToLoad;
 			levelToLoad = null;
 			foreach (GameObject g in objects.ToArray())
 				if (g.transform.parent == null && !g.kept) DestroyNow(g);
 			destroys.RemoveAll(d => !d.Key);
 			LevelBuilder(level);
-		}
-
-		internal static void Quit() {
-			QuitRequested = true;
-			SendAll("OnApplicationQuit");
 		}
 
 		// The host's physics: something entered a trigger.
@@ -265,9 +258,6 @@ namespace UnityEngine {
 		}
 		public static void LoadLevel(string name) {
 			Engine.LoadLevel(name);
-		}
-		public static void Quit() {
-			Engine.Quit();
 		}
 	}
 
