@@ -34,6 +34,7 @@ public class World_Stage : MonoBehaviour {
 		else{
 			StreamReader sr = new StreamReader("Stages\\userstage.txt");
 			string line = sr.ReadToEnd();
+			sr.Close();
 			
 			if(line == string.Empty){
 				CurrentStageData.Clear();
@@ -43,8 +44,6 @@ public class World_Stage : MonoBehaviour {
 				CurrentStageData = new UnityScript.Lang.Array(line.Split('\n'));
 				id = int.Parse(line.Substring(1, 1));
 			}
-			
-			sr.Close();
 
 			return id;
 		}

@@ -29,6 +29,7 @@ public class Panel_Status : MonoBehaviour {
 		DetonateCount = 0;
 		PreviousCount = 0;
 		ExplosionCount = 0;
+		PreviousBomb = new Vec2Int(-1, -1);
 		CurrentBomb = new Vec2Int(-1, -1);
 		ReadyBomb = new Vec2Int(-1, -1);
 		

@@ -200,6 +200,8 @@ public partial class Title : MonoBehaviour {
 							yield return null;
 						}
 						HideScores();
+						while(Input.GetButton("Detonate"))
+							yield return null;
 					}
 					else if(Menu==1){
 						User.ChangeGameMode(0);
@@ -363,7 +365,7 @@ public partial class Title : MonoBehaviour {
 		for(int i=0; i<7; ++i){
 			for(int j=0; j<10; ++j){
 				if(Scores[i,j])
-					Destroy(Scores[i,j]);
+					Destroy(Scores[i,j].gameObject);
 			}
 		}
 	}

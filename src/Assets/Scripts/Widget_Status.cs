@@ -29,6 +29,7 @@ public class Widget_Status : MonoBehaviour {
 	}
 	
 	public virtual void DamageLife(float val){
+		if(Life <= 0) return;
 		Life -= val;
 		if(Life <= 0){
 			Life = 0;

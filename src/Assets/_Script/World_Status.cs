@@ -617,11 +617,12 @@ public class World_Status : MonoBehaviour {
 							if (subtype == 0 && pos.x < X_Size - 1 && Qubes[pos.y, pos.x + 1].Type == 0 && !Qubes[pos.y, pos.x + 1].IsNearEXQube) {
 								Qubes[pos.y, pos.x + 1].Type = 2;
 								Qubes[pos.y, pos.x + 1].Entity.renderer.material.SetTexture("_MainTex", QubeTex[2]);
+								firetype--;
 							} else if (subtype == 1 && pos.y < Qube_MoveZFront - 1 && Qubes[pos.y + 1, pos.x].Type == 0 && !Qubes[pos.y + 1, pos.x].IsNearEXQube) {
 								Qubes[pos.y + 1, pos.x].Type = 2;
 								Qubes[pos.y + 1, pos.x].Entity.renderer.material.SetTexture("_MainTex", QubeTex[2]);
+								firetype--;
 							}
-							firetype--;
 						}
 					}
 					
@@ -632,7 +633,7 @@ public class World_Status : MonoBehaviour {
 		for (int i = 0; i < X_Size; i++) if (forXFrag[i]) CountXFrag += 1;
 		for (int i = 0; i < PlateSize; i++) if (forZFrag[i]) CountZFrag += 1;
 		float validExtheory = (extheorypoint >= 8) ? 8 + Mathf.Floor((extheorypoint - 8) * (CountXFrag / X_Size) * ((CurrentStage >= 3) ? CountZFrag / PlateSize : 1)) : extheorypoint;
-		CurrentTheory = (int)Mathf.Max(allquan - (validExtheory) + (firetypeTotal * 2), 3);
+		CurrentTheory = (int)Mathf.Max(allquan - (validExtheory) + ((firetypeTotal - firetype) * 2), 3);
 	}
 	
 	public virtual void CreateNextPlate() {

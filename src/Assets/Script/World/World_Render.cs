@@ -661,6 +661,6 @@ public class World_Render : MonoBehaviour {
 	/// </summary>
 	public virtual void ShowNoCoin() {
 		GUITexture noCoin = (GUITexture)Instantiate(pr_noCoin, new Vector3(1f, 0f, 5f), Quaternion.identity);
-		Destroy(noCoin, 1f);
+		Destroy(noCoin.gameObject, 1f);
 	}
 }

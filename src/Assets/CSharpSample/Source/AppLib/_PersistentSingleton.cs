@@ -14,6 +14,7 @@ public class _PersistentSingleton<T> : MonoBehaviour
 	public virtual void Awake()
 	{
 		// 常にシーン切り替え時に生成、上書き
+		if (null != instance && this != instance) Destroy(instance.gameObject);
         _PersistentSingleton<T>.instance = this as T;
 		// アプリ終了まで有効
 		DontDestroyOnLoad(gameObject);
@@ -21,7 +22,7 @@ public class _PersistentSingleton<T> : MonoBehaviour
 	
     public virtual void OnDestroy()
     {
-        _PersistentSingleton<T>.instance = null;
+        if (this == instance) _PersistentSingleton<T>.instance = null;
     }
 	
     public virtual void OnApplicationQuit()
